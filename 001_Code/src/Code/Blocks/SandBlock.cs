@@ -1,0 +1,5 @@
+namespace Code.Blocks {
+  public class SandBlock : Block {
+    public override bool isMovingBlock => true;
+  }
+}
