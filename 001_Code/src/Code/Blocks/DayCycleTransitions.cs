@@ -1,7 +1,6 @@
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Tween.fun_tween.serialization.manager;
-using com.beltelor.LORVARELLib.Unity;
 using JetBrains.Annotations;
 using UnityEngine;
 

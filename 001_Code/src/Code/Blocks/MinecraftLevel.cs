@@ -1,6 +1,5 @@
 using AdvancedInspector;
 using Assets.Code;
-using Assets.Code.Collectables;
 using JetBrains.Annotations;
 using UnityEngine;
 

@@ -7,8 +7,6 @@ using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.unity_serialization;
-using Assets.Code.Levels.dialogue;
-using Assets.modules.code_events.Actions;
 using Assets.modules.code_events.Events;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Reactive;

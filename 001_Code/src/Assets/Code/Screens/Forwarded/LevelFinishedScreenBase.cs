@@ -15,7 +15,6 @@ using com.beltelor.LORVARELGame.AdNetworks;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.animations;
 using com.beltelor.LORVARELLib.Concurrent;
-using com.beltelor.LORVARELLib.Components.Interface;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Reactive;

@@ -1,7 +1,6 @@
 using System;
 using Assets.Code.Cars;
 using Assets.Code.Cars.Customizable;
-using Assets.Code.Components;
 using Assets.Code.Configuration;
 using Assets.Code.Models;
 using Assets.Code.Screens.enums;

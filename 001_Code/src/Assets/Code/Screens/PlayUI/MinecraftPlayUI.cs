@@ -1,12 +1,9 @@
 using System;
 using Assets.Code.Models;
-using Assets.Code.Models.Level;
 using Assets.Code.Screens.Bindings;
 using Assets.modules.code_events.Events;
 using Code.Blocks;
-using com.beltelor.LORVARELFoldingTextView;
 using com.beltelor.LORVARELLib.Components;
-using com.beltelor.LORVARELLib.Components.Interface;
 using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Data.typeclasses;
@@ -14,9 +11,7 @@ using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
-using com.beltelor.LORVARELLib.Safety.Caching;
 using com.beltelor.LORVARELLib.Tween.fun_tween;
-using com.beltelor.LORVARELLib.Tween.fun_tween.unity;
 using JetBrains.Annotations;
 using UnityEngine;
 using UnityEngine.UI;
@@ -195,7 +190,7 @@ namespace Assets.Code.Screens.PlayUI {
         var creatureSpawners = level.dayCycleBindings.creatureSpawners;
 
         blockGridManager = new BlockGridManager(
-          backing._blockGridManagerParameters.args(creatureSpawners, null, null, null)
+          backing._blockGridManagerParameters.args(creatureSpawners, parameters.car, level)
         );
         tracker.track(blockGridManager);
         var dayCycle = new DayCycle(

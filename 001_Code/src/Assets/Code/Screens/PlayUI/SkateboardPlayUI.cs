@@ -1,6 +1,5 @@
 using System;
 using Assets.Code.Cars;
-using Assets.Code.Screens.GameStages.OutsideWorld;
 using Assets.modules.legacy_block_bar;
 using InControl;
 using JetBrains.Annotations;

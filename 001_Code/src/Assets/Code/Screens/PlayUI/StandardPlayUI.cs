@@ -1,6 +1,5 @@
 using System;
 using Assets.Code.Screens.Bindings;
-using Assets.Code.Screens.Map.Regionals.Data;
 using JetBrains.Annotations;
 using com.beltelor.LORVARELLib.Data;
 using com.beltelor.LORVARELLib.Components;

@@ -8,25 +8,18 @@ using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using com.beltelor.LORVARELGame.Components.Controller;
-using com.beltelor.LORVARELGame.Map;
 using com.beltelor.LORVARELLib.Collection;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Exts;
 using com.beltelor.LORVARELLib.Functional;
-using Assets.ScriptableObject;
 using com.beltelor.LORVARELLib.Reactive;
 
 using Random = UnityEngine.Random;
 using com.beltelor.LORVARELLib.unity_serialization;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Logger;
-using com.beltelor.LORVARELGame.Components.Sound;
-using com.beltelor.LORVARELLib.Android;
-using com.beltelor.LORVARELLib.Unit;
 using Assets.Code.ScriptableObject;
-using Assets.Code.Implicits.unit_formatters;
 
 namespace Assets.Code.Screens.PlayUI
 {
@@ -145,9 +138,12 @@ namespace Assets.Code.Screens.PlayUI
             }
         
             protected Init(
-                StandardPlayUIBase backing, StandardPlayUIConstructorParams parameters
-            ) {
+                StandardPlayUIBase backing, StandardPlayUIConstructorParams parameters,
+                Bindings.PausePanelBinding pausePanel
+            ) : base(pausePanel) {
                 this.backing = backing;
+                tiltActive = parameters.tiltEnabled;
+                actionsActive = parameters.actionsEnabled;
 
                 parameters.goEnabled.subscribe(backing.gameObject, enabled =>
                 {

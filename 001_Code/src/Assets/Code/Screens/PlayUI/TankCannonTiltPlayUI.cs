@@ -1,7 +1,5 @@
 using System;
 using Assets.modules.code_events.Events;
-using Assets.Code.Track;
-using Assets.ScriptableObject;
 using JetBrains.Annotations;
 using TimeReturnGame.Scripts.Actors;
 using TimeReturnGame.Scripts.Cars;
@@ -11,15 +9,11 @@ using UnityEngine.UI;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.Interfaces;
 using com.beltelor.LORVARELLib.Data;
-using com.beltelor.LORVARELLib.Exts;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using com.beltelor.LORVARELGame.Components.Controller;
-using com.beltelor.LORVARELGame.Components.Sound;
-using com.beltelor.LORVARELGame.Map;
-using com.beltelor.LORVARELLib.Data.Events;
 
 namespace Assets.Code.Screens.PlayUI
 {

@@ -1,0 +1,5 @@
+namespace Assets.Code.Ads.GreedyGame {
+  public class GreedyGamePromotion {
+    public class Init {}
+  }
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Cars {
+public class Car : BaseCarWithWheels { }
+}

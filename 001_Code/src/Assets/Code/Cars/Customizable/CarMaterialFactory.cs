@@ -1,0 +1,3 @@
+namespace Assets.Code.Cars.Customizable {
+  public class CarMaterialFactory {}
+}

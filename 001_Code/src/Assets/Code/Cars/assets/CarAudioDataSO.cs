@@ -1,0 +1,3 @@
+namespace Assets.Code.Cars.assets {
+  public class CarAudioDataSO : UnityEngine.ScriptableObject {}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace Assets.Code.GameType {
+  public class DataForGameType {
+    public Sprite loadingTextImage;
+  }
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Init {
+  public class AdsInitPart {}
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Screens.Dialogs.Unlock_dialog {
+  public class CarUnlocksController {}
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Screens.Factories {
+  public class DialogFactory {}
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.Utils {
+  public class Audio {}
+}

@@ -1,0 +1,5 @@
+namespace Assets.Code.Utils {
+  public static class TestingShortcuts {
+    public static bool enabled;
+  }
+}

@@ -1,0 +1,3 @@
+namespace Assets.Code.World {
+  public class LevelId {}
+}

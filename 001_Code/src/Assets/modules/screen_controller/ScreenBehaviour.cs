@@ -1,0 +1,5 @@
+using UnityEngine;
+
+namespace Assets.modules.screen_controller {
+  public abstract class ScreenBehaviour : MonoBehaviour {}
+}

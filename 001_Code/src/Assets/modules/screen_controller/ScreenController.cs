@@ -1,0 +1,5 @@
+namespace Assets.modules.screen_controller {
+  public class ScreenController<TEvent, TScreen> {
+    public class IgnoreBackClicks {}
+  }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Code.Blocks {
+  [CreateAssetMenu(menuName = "Minecraft/Upgradable Axe")]
+  public class UpgradableAxe : Upgradable<MiningSpeedData, MiningSpeedDataWithPrice> {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Code.Blocks {
+  [CreateAssetMenu(menuName = "Minecraft/Upgradable Pickaxe")]
+  public class UpgradablePickaxe : Upgradable<MiningSpeedData, MiningSpeedDataWithPrice> {}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Code.Blocks {
+  [CreateAssetMenu(menuName = "Minecraft/Upgradable Shovel")]
+  public class UpgradableShovel : Upgradable<MiningSpeedData, MiningSpeedDataWithPrice> {}
+}

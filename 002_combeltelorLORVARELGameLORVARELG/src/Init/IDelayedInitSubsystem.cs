@@ -1,0 +1,3 @@
+namespace com.beltelor.LORVARELGame.Init {
+  public interface IDelayedInitSubsystem<T> {}
+}

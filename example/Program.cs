@@ -1,0 +1,34 @@
+using System;
+using System.Linq;
+
+// The host's part: loads one play scene, runs its frames and takes the player's input as typed lines.
+public static class Scenes {
+  public static Scene build(string name) {
+    switch (name) {
+      default: throw new ArgumentException($"unknown scene: {name}");
+    }
+  }
+}
+
+public static class Program {
+  public static int Main(string[] args) {
+    if (args.Length == 0) {
+      Console.Error.WriteLine("usage: dotnet run --project example -- <minecraft|standard|rc|skateboard|tank|interstitial>");
+      return 2;
+    }
+    var scene = Scenes.build(args[0]);
+    var before = scene.snapshot();
+    before.ForEach(Console.WriteLine);
+    string line;
+    while ((line = Console.ReadLine()) != null && line.Trim() != "quit") {
+      Console.WriteLine("> " + line);
+      try { scene.exec(line); }
+      catch (Exception e) { Console.WriteLine("! " + e.Message); }
+      var now = scene.snapshot();
+      foreach (var gone in before.Except(now)) Console.WriteLine("  - " + gone);
+      foreach (var added in now.Except(before)) Console.WriteLine("  + " + added);
+      before = now;
+    }
+    return 0;
+  }
+}

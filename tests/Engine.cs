@@ -1,0 +1,6 @@
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+[CollectionDefinition("engine")]
+public class EngineCollection { }
