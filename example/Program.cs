@@ -5,6 +5,12 @@ using System.Linq;
 public static class Scenes {
   public static Scene build(string name) {
     switch (name) {
+      case "minecraft": return MinecraftScene.build();
+      case "interstitial": return InterstitialScene.build(Environment.GetCommandLineArgs().Skip(2).ToArray());
+      case "standard": return LevelFinishedParts.attach(StandardScene.build(), Environment.GetCommandLineArgs().Contains("first-play"));
+      case "rc": return RcScene.build();
+      case "skateboard": return SkateboardScene.build();
+      case "tank": return TankScene.build();
       default: throw new ArgumentException($"unknown scene: {name}");
     }
   }

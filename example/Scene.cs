@@ -30,7 +30,9 @@ public class Scene {
 
   public T add<T>(GameObject go, params (string, object)[] fields) where T : Component => Host.add<T>(go, fields);
 
-  public GameObject this[string name] => named[name];
+  public GameObject this[string name] =>
+    Host.roots.Where(r => r != prefabs).SelectMany(r => r.GetComponentsInChildren<Transform>())
+      .Select(t => t.gameObject).FirstOrDefault(g => g.name == name || g.name == name + "(Clone)") ?? named[name];
 
   public void start() {
     root.SetActive(true);
@@ -63,6 +65,7 @@ public class Scene {
         Host.key(key, false);
         break;
       case "collide": Host.collide(this[a[1]], true, new Vector2(num(a[2]), num(a[3]))); Host.step(); break;
+      case "leave": Host.collide(this[a[1]], false); Host.step(); break;
       default: throw new ArgumentException($"unknown command: {line}");
     }
   }

@@ -1,17 +1,27 @@
 using System;
 using System.Linq;
+using Assets.Code.Screens;
 using Assets.Code.Screens.Forwarded;
 using Assets.Code.Utils;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.animations;
+using com.beltelor.LORVARELLib.Extensions;
 using UnityEngine;
 using UnityEngine.UI;
 
 // The level-finished screen as its prefab is saved: won and lost views with their buttons, the timers and the stars.
+// attach puts it into a drive scene's PlayScreen, as the game's save would say whether the level was ever finished.
 public static class LevelFinishedParts {
-  public static LevelFinishedScreenNoCoins build(Scene s, GameObject parent) {
+  public static Scene attach(Scene s, bool firstPlay = false) {
+    var playScreen = s["PlayScreen"].GetComponent<PlayScreen>();
+    Host.set(playScreen, ("_levelFinished", build(s)), ("_wasLevelFinishedBefore", !firstPlay));
+    playScreen.eventStream.subscribe(playScreen.gameObject, e => Console.WriteLine($"screen event: {e.GetType().Name}"));
+    return s;
+  }
+
+  static LevelFinishedScreenNoCoins build(Scene s) {
     TestingShortcuts.enabled = true;
-    var screen = s.go("LevelFinished", parent);
+    var screen = s.go("LevelFinished");
     var won = s.go("WonView", screen);
     var lost = s.go("LostView", screen);
     var complete = s.go("Complete", screen);

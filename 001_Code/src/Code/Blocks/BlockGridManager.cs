@@ -10,26 +10,10 @@ using UnityEngine;
 
 namespace Code.Blocks {
   public class BlockGridManager : IDisposable {
-    public class Args {
-      public readonly Vector2 origin, carSize;
-      public readonly float cellSize, fallInterval;
-      public readonly CreatureSpawner[] creatureSpawners;
-      public readonly BaseCar car;
-      public readonly MinecraftLevel level;
-
-      public Args(
-        Vector2 origin, float cellSize, float fallInterval, Vector2 carSize,
-        CreatureSpawner[] creatureSpawners, BaseCar car, MinecraftLevel level
-      ) {
-        this.origin = origin;
-        this.cellSize = cellSize;
-        this.fallInterval = fallInterval;
-        this.carSize = carSize;
-        this.creatureSpawners = creatureSpawners;
-        this.car = car;
-        this.level = level;
-      }
-    }
+    public record Args(
+      Vector2 origin, float cellSize, float fallInterval, Vector2 carSize,
+      CreatureSpawner[] creatureSpawners, BaseCar car, MinecraftLevel level
+    );
 
     public static Option<BlockGridManager> current { get; private set; }
 

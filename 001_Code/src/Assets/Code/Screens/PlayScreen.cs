@@ -1,10 +1,17 @@
 using Assets.Code.Cars;
 using Assets.Code.Models;
+using Assets.Code.Screens.Events;
+using Assets.Code.Screens.Forwarded;
 using Assets.Code.Screens.PlayUI;
 using Assets.Code.ScriptableObject;
+using Assets.Code.World;
+using Assets.modules.module_sounds;
 using Code.Blocks;
+using com.beltelor.LORVARELGame.AdNetworks;
+using com.beltelor.LORVARELLib.Concurrent;
 using com.beltelor.LORVARELLib.Extensions;
 using com.beltelor.LORVARELLib.Functional;
+using com.beltelor.LORVARELLib.Logger;
 using com.beltelor.LORVARELLib.Reactive;
 using TimeReturnGame.Scripts.Actors;
 using UnityEngine;
@@ -71,10 +78,12 @@ public class PlayScreen : MonoBehaviour {
   }
 
   void finish(bool won) {
+    if (_playState.value == PlayState.FINISHED) return;
     this.won = won;
     _car.input = default;
     goEnabled.value = false;
     _playState.value = PlayState.FINISHED;
+    showLevelFinished(won);
   }
 
   public void setPaused(bool paused) {
@@ -87,5 +96,35 @@ public class PlayScreen : MonoBehaviour {
     instance = Option<PlayScreen>.None;
     Time.timeScale = 1;
   }
+
+  #region Level finished screen
+  [SerializeField] LevelFinishedScreenNoCoins _levelFinished;
+  [SerializeField] float _bestTime;
+  public readonly Subject<ScreenEvent> eventStream = new Subject<ScreenEvent>();
+  public Option<LevelFinishedScreenBase.Init> levelFinished { get; private set; }
+  float levelTime;
+
+  void LateUpdate() {
+    if (_playState.value == PlayState.PLAYING) levelTime += Time.deltaTime;
+  }
+
+  void showLevelFinished(bool won) {
+    if (!_levelFinished) return;
+    var screen = _levelFinished.createScreen(
+      eventStream, new WorldModel(_world), null, null, null, Option<GameCoinsModel>.None, Option<SoundInfo>.None,
+      Future.async<LORVARELAds>(out _), null
+    );
+    var bestTime = _bestTime > 0 ? F.some(won ? Math.Min(_bestTime, levelTime) : _bestTime) : won.opt(levelTime);
+    var stars = won ? (uint) Math.Max(1, 3 - (int) (_car.maxHp - _car.hp.value)) : 0;
+    screen.prepareForShowing(
+      new LevelId(), new LevelCompletedData(won, won, levelTime, bestTime, stars),
+      Option<AdvancedLevelResult>.None, !_wasLevelFinishedBefore
+    );
+    screen.showInterstitial.subscribe(gameObject, _ => Log.d.info("level finished: interstitial requested"));
+    screen.showRateUs.subscribe(gameObject, _ => Log.d.info("level finished: rate-us requested"));
+    levelFinished = F.some(screen);
+    screen.onEnter();
+  }
+  #endregion
 }
 }

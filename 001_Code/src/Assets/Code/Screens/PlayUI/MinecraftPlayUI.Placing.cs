@@ -1,4 +1,5 @@
 using com.beltelor.LORVARELLib.Data;
+using com.beltelor.LORVARELLib.Functional;
 using com.beltelor.LORVARELLib.Logger;
 using Code.Blocks;
 
@@ -6,30 +7,28 @@ namespace Assets.Code.Screens.PlayUI {
   public sealed partial class MinecraftPlayUI {
     public sealed partial class Init {
       void tryPlaceSelectedBlock(Point2D point) {
-        if (!canPlaceBlocks) return;
         foreach (var selected in blockInventory.selected) {
           var type = selected.blockType;
-          canPlaceBlocks = false;
+          var existingOpt = blockGridManager.getBlock(point);
+          var prefabOpt = existingOpt.fold(
+            selected.some(),
+            existing => getCraftableBlock(type, existing.blockType).flatMap(blockInventory.blockPrefab)
+          );
+          if (prefabOpt.isNone) return;
+
           if (!canPlaceBlock(type)) {
-            miningIndicator.invokeCompletion(BlockActionIndicator.CompletionState.Invalid);
+            if (canPlaceBlocks) miningIndicator.invokeCompletion(BlockActionIndicator.CompletionState.Invalid);
+            canPlaceBlocks = false;
             return;
           }
 
-          var position = blockGridManager.gridToWorldPos(point);
-          var prefab = selected;
-          foreach (var existing in blockGridManager.getBlock(point)) {
-            var resultOpt = getCraftableBlock(type, existing.blockType).flatMap(blockInventory.blockPrefab);
-            if (resultOpt.isNone) {
-              canPlaceBlocks = true;
-              return;
-            }
-            prefab = resultOpt.get;
+          canPlaceBlocks = false;
+          foreach (var existing in existingOpt) {
+            Log.d.info($"Crafted {prefabOpt.get.blockType.name} from {type.name} and {existing.blockType.name}");
             UnityEngine.Object.Destroy(existing.gameObject);
-            Log.d.info($"Crafted {prefab.blockType.name} from {type.name} and {existing.blockType.name}");
           }
-
           blockInventory.takeBlocks(type, type.costToPlace);
-          instantiateBlock(prefab, position);
+          instantiateBlock(prefabOpt.get, blockGridManager.gridToWorldPos(point));
         }
       }
     }
