@@ -3,11 +3,11 @@ using System.Linq;
 
 // The host's part: loads one play scene, runs its frames and takes the player's input as typed lines.
 public static class Scenes {
-  public static Scene build(string name) {
+  public static Scene build(string name, string[] options) {
     switch (name) {
       case "minecraft": return MinecraftScene.build();
-      case "interstitial": return InterstitialScene.build(Environment.GetCommandLineArgs().Skip(2).ToArray());
-      case "standard": return LevelFinishedParts.attach(StandardScene.build(), Environment.GetCommandLineArgs().Contains("first-play"));
+      case "interstitial": return InterstitialScene.build(options);
+      case "standard": return LevelFinishedParts.attach(StandardScene.build(), options.Contains("first-play"));
       case "rc": return RcScene.build();
       case "skateboard": return SkateboardScene.build();
       case "tank": return TankScene.build();
@@ -19,10 +19,10 @@ public static class Scenes {
 public static class Program {
   public static int Main(string[] args) {
     if (args.Length == 0) {
-      Console.Error.WriteLine("usage: dotnet run --project example -- <minecraft|standard|rc|skateboard|tank|interstitial>");
+      Console.Error.WriteLine("usage: dotnet run --project example -- <minecraft|standard [first-play]|rc|skateboard|tank|interstitial [video [FILE] [skippable]]>");
       return 2;
     }
-    var scene = Scenes.build(args[0]);
+    var scene = Scenes.build(args[0], args.Skip(1).ToArray());
     var before = scene.snapshot();
     before.ForEach(Console.WriteLine);
     string line;

@@ -89,6 +89,8 @@ public class Scene {
           case Image image when !image.enabled: seen.Add("image hidden"); break;
           case Image image when image.fillAmount < 1: seen.Add($"fill {image.fillAmount:0.00}"); break;
           case SpriteRenderer sr when sr.sprite: seen.Add($"sprite {sr.sprite.name}"); break;
+          case Transform tr when Math.Round(tr.localRotation.eulerAngles.z) % 360 != 0:
+            seen.Add($"turned {tr.localRotation.eulerAngles.z:0}"); break;
           case Rigidbody2D body: seen.Add($"at ({body.transform.position.x:0.0}, {body.transform.position.y:0.0})"); break;
         }
       }
