@@ -18,7 +18,6 @@ namespace com.beltelor.LORVARELLib.Logger {
     bool isDebug() => level <= Log.Level.DEBUG;
     void debug(string message) => log(Log.Level.DEBUG, new LogEntry(message));
     void info(string message) => log(Log.Level.INFO, new LogEntry(message));
-    void warn(string message) => log(Log.Level.WARN, new LogEntry(message));
     void error(string message, object context = null) =>
       log(Log.Level.ERROR, new LogEntry(message, context: F.opt(context as UnityEngine.Object)));
   }

@@ -97,7 +97,6 @@ namespace com.beltelor.LORVARELLib.Tween.fun_tween {
     readonly Subject<TweenManager> _onStart = new Subject<TweenManager>(), _onEnd = new Subject<TweenManager>();
     IDisposable playing = F.emptyDisposable;
 
-    public IObservable<TweenManager> onStart => _onStart;
     public IObservable<TweenManager> onEnd => _onEnd;
 
     public TweenManager addOnStartCallback(Action<TweenManager> f) {

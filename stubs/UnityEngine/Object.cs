@@ -144,8 +144,6 @@ public class Transform : Component, IEnumerable {
   public Vector3 localScale { get; set; } = Vector3.one;
 
   public Transform parent { get => parentT; set => SetParent(value); }
-  public int childCount => children.Count;
-  public Transform GetChild(int index) => children[index];
   public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
   public Vector3 position {

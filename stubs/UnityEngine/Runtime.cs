@@ -27,8 +27,6 @@ namespace UnityEngine {
 
   public static class Debug {
     public static bool isDebugBuild { get; set; }
-    public static void Log(object message, Object context = null) => Console.Error.WriteLine(message);
-    public static void LogError(object message, Object context = null) => Console.Error.WriteLine("Error: " + message);
   }
 
   public static class Application {
@@ -53,16 +51,5 @@ namespace UnityEngine {
 namespace UnityEngine.Serialization {
   public class FormerlySerializedAsAttribute : Attribute {
     public FormerlySerializedAsAttribute(string oldName) { }
-  }
-}
-
-namespace UnityEngine.Events {
-  public delegate void UnityAction();
-}
-
-namespace UnityEngine.Profiling {
-  public static class Profiler {
-    public static void BeginSample(string name) { }
-    public static void EndSample() { }
   }
 }

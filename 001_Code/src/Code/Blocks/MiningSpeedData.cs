@@ -12,8 +12,5 @@ namespace Code.Blocks {
   public class MiningSpeedDataWithPrice {
     [SerializeField] MiningSpeedData _data;
     public MiningSpeedData data => _data;
-
-    [SerializeField] uint _price;
-    public uint price => _price;
   }
 }

@@ -6,12 +6,11 @@ using UnityEngine;
 namespace Assets.Code.Cars {
 public class SkateboardCar : BaseCarWithWheels {
   [SerializeField] SoundInfo _pushSound, _fallSound;
-  readonly IRxRef<bool> _isRailing = RxRef.a(false);
   readonly IRxRef<float> _carVelocity = RxRef.a(0f);
   readonly Subject<Unit> _obstacleHit = new Subject<Unit>();
   bool invulnerable, knockedDown;
 
-  public IRxVal<bool> isRailing => _isRailing;
+  public IRxVal<bool> isRailing { get; } = RxVal.a(false);
   public IRxVal<float> carVelocity => _carVelocity;
   public IObservable<Unit> obstacleHit => _obstacleHit;
 

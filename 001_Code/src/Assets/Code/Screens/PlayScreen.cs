@@ -37,7 +37,6 @@ public class PlayScreen : MonoBehaviour {
   public IRxVal<PlayState> playState => _playState;
   readonly IRxRef<uint> collectibles = RxRef.a(0u);
   public IRxRef<bool> moveGUIUp, goEnabled, tiltEnabled, actionsEnabled;
-  public bool won { get; private set; }
   PlayUI.PlayUI.Init ui;
 
   public void Awake() {
@@ -79,7 +78,6 @@ public class PlayScreen : MonoBehaviour {
 
   void finish(bool won) {
     if (_playState.value == PlayState.FINISHED) return;
-    this.won = won;
     _car.input = default;
     goEnabled.value = false;
     _playState.value = PlayState.FINISHED;

@@ -4,7 +4,6 @@ using Assets.modules.code_events.Events;
 using InControl;
 using JetBrains.Annotations;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using com.beltelor.LORVARELGame.Components.Controller;

@@ -4,7 +4,6 @@ using JetBrains.Annotations;
 using TimeReturnGame.Scripts.Actors;
 using TimeReturnGame.Scripts.Cars;
 using UnityEngine;
-using UnityEngine.Profiling;
 using UnityEngine.UI;
 using com.beltelor.LORVARELLib.Components;
 using com.beltelor.LORVARELLib.Components.Interfaces;
