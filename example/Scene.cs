@@ -28,6 +28,12 @@ public class Scene {
 
   public GameObject prefab(string name) => go(name, prefabs);
 
+  public static T data<T>(params (string, object)[] fields) where T : new() {
+    var t = new T();
+    Host.set(t, fields);
+    return t;
+  }
+
   public T add<T>(GameObject go, params (string, object)[] fields) where T : Component => Host.add<T>(go, fields);
 
   public GameObject this[string name] =>

@@ -57,18 +57,17 @@ public class DriveScene {
 
   public T playUI<T>(params (string, object)[] fields) where T : StandardPlayUI {
     var hearts = scene.go("Health", uiPosition);
-    var health = new HealthBarBindingOption();
-    Host.set(health, ("_value", scene.add<HealthBarBinding>(hearts, ("_hearts", new[] { image("Heart1", hearts), image("Heart2", hearts), image("Heart3", hearts) }))));
+    var health = Scene.data<HealthBarBindingOption>(("_value", scene.add<HealthBarBinding>(hearts,
+      ("_hearts", new[] { image("Heart1", hearts), image("Heart2", hearts), image("Heart3", hearts) }))));
     var backGO = scene.go("Back", uiPosition);
     backGO.SetActive(false);
-    var back = new BackButtonBindingOption();
-    Host.set(back, ("_value", scene.add<BackButtonBinding>(backGO, ("_backButton", new BackButtonBinding.Pedal { button = scene.add<Image>(backGO) }))));
+    var back = Scene.data<BackButtonBindingOption>(("_value", scene.add<BackButtonBinding>(backGO,
+      ("_backButton", new BackButtonBinding.Pedal { button = scene.add<Image>(backGO) }))));
     var go = scene.go("Go", uiPosition);
     var visual = scene.go("GoVisual", go);
     var pausePanel = scene.prefab("PausePanel");
     var paused = scene.go("Paused", pausePanel);
-    var panelPrefab = new StandardPlayUI.PausePanelBindingPrefab();
-    Host.set(panelPrefab, ("_prefab", scene.add<PausePanelBinding>(pausePanel,
+    var panelPrefab = Scene.data<StandardPlayUI.PausePanelBindingPrefab>(("_prefab", scene.add<PausePanelBinding>(pausePanel,
       ("_pauseButton", forwarder<UIClickForwarder>("Pause", pausePanel)), ("_resumeButton", forwarder<UIClickForwarder>("Resume", paused)),
       ("_panel", paused))));
     return scene.add<T>(ui, [

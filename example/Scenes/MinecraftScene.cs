@@ -16,16 +16,11 @@ using Spine.Unity;
 using UnityEngine;
 using UnityEngine.UI;
 using static Code.Blocks.MiningTools;
+using static Scene;
 using Object = UnityEngine.Object;
 
 // The minecraft level as the editor saved it.
 public static class MinecraftScene {
-  static T data<T>(params (string, object)[] fields) where T : new() {
-    var t = new T();
-    Host.set(t, fields);
-    return t;
-  }
-
   static T asset<T>(string name, params (string, object)[] fields) where T : ScriptableObject {
     var a = ScriptableObject.CreateInstance<T>();
     a.name = name;
