@@ -61,7 +61,7 @@ public class DriveTests {
   [Fact] public void rcTurboBoostsForItsDurationThenRefillsOverItsCooldown() {
     load(RcScene.build);
     var flame = scene["Car"].GetComponentInChildren<ParticleSystem>();
-    scene.exec("hold Turbo 0.1");
+    scene.exec("tap Turbo");
     Assert.Equal(16, car<Car>().maxSpeed);
     Assert.True(flame.emission.enabled);
     Assert.True(scene["TurboSound"].GetComponent<AudioSource>().isPlaying);

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Assets.Code.Screens;
 using Assets.Code.Screens.PlayUI;
 using Code.Blocks;
@@ -13,9 +12,9 @@ using Xunit;
 public class MinecraftTests {
   Scene scene;
 
-  Scene load(bool levelFinishedBefore = true) {
+  Scene load(bool levelFinishedBefore = true, int toolLevel = 0) {
     Host.reset();
-    return scene = MinecraftScene.build(levelFinishedBefore);
+    return scene = MinecraftScene.build(levelFinishedBefore, toolLevel);
   }
 
   static bool shown(string name) => Object.FindObjectsOfType<Transform>().Any(t => t.name == name);
@@ -29,13 +28,12 @@ public class MinecraftTests {
 
   [Fact] public void miningFillsTheIndicatorWithTheToolThenMovesTheBlockIntoTheInventory() {
     load();
-    press(4, 1);
+    scene.exec("touch 4 1");
     Host.run(0.5f);
     Assert.True(shown("Breaking") && shown("Axe"));
     Assert.Equal(0.5f, scene["Breaking"].GetComponent<Image>().fillAmount, 0.05f);
     Host.run(0.6f);
-    release();
-    Host.step();
+    scene.exec("release");
     Assert.False(blockAt(4, 1, "Wood") || shown("Breaking") || shown("Axe"));
     Assert.Equal("1", count("Wood"));
   }
@@ -139,15 +137,13 @@ public class MinecraftTests {
     Assert.True(shown("MiningOn"));
   }
 
-  [Fact] public void toolVisualsFollowTheUpgradeLevel() {
-    load();
-    var ui = scene["HUD"].GetComponent<MinecraftPlayUI>();
-    var pickaxe = (UpgradablePickaxe) typeof(MinecraftPlayUI).GetField("pickaxe", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ui);
-    var effect = Object.FindObjectsOfType<BlockActionIndicator>().Single().GetComponentsInChildren<VisualMineEffect>(true)
-      .Single(e => e.name == "Pickaxe");
-    Assert.Equal("pickaxe0", effect.spriteRenderer.sprite.name);
-    pickaxe.levelPref.strict.value = 1;
-    Assert.Equal("pickaxe1", effect.spriteRenderer.sprite.name);
+  [Fact] public void toolVisualsFollowTheUpgradeLevelUpToTheLast() {
+    string visual(int level) {
+      load(toolLevel: level);
+      return Object.FindObjectsOfType<BlockActionIndicator>().Single().GetComponentsInChildren<VisualMineEffect>(true)
+        .Single(e => e.name == "Pickaxe").spriteRenderer.sprite.name;
+    }
+    Assert.Equal(new[] { "pickaxe0", "pickaxe1", "pickaxe1" }, new[] { 0, 1, 2 }.Select(visual));
   }
 
   [Fact] public void coinsAreShownAndThePausePanelPausesAndResumes() {
@@ -183,6 +179,7 @@ public class MinecraftTests {
   [Fact] public void theSkyDarkensTowardNightAndBrightensTowardDay() {
     load();
     var sky = scene["NightSky"].GetComponent<Image>();
+    Assert.Equal(0, sky.color.a);
     Host.run(21);
     Assert.Equal(0.35f, sky.color.a, 0.05f);
     Host.run(2);
@@ -235,7 +232,7 @@ public class MinecraftTests {
     load();
     Assert.False(shown("Tutorial"));
     scene.exec("hold 5 1 2.1");
-    Assert.False(blockAt(5, 1, "Stone"));
+    Assert.False(blockAt(5, 1, "Stone") || shown("Lesson2Done"));
   }
 
   [Fact] public void destroyingEveryItemCompletesTheListOnce() {
@@ -286,17 +283,15 @@ public class MinecraftTests {
 
   [Fact] public void aSubmergedRoofLiftsTheBoatWhileJumpIsHeld() {
     load();
-    scene["Car"].transform.position = new Vector3(9, 0);
+    scene.exec("move Car 9 0");
     scene.exec("hold JumpButton 0.5");
     Assert.True(carBody.transform.position.y > 0.5f);
   }
 
-  [Fact] public void theFinishArrowTurnsTowardItsTarget() {
+  [Fact] public void theFinishArrowFollowsTheCarAndTurnsTowardTheFinish() {
     load();
-    var arrow = scene["FinishArrow"].transform;
-    scene["Finish"].transform.position = new Vector3(0, -10);
-    Host.step();
-    Assert.Equal(1, (arrow.rotation * Vector3.right).y, 3);
+    scene.exec("move Car 14 -9");
+    Assert.Equal(-1, (scene["FinishArrow"].transform.rotation * Vector3.right).y, 3);
   }
 
   [Fact] public void aScaleTweenScalesOverItsDurationAndStopsWhenDisabled() {

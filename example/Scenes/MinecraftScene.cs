@@ -42,8 +42,9 @@ public static class MinecraftScene {
     return array;
   }
 
-  public static Scene build(bool levelFinishedBefore = false) {
+  public static Scene build(bool levelFinishedBefore = false, int toolLevel = 0) {
     var s = new Scene();
+    var playScreen = s.go("PlayScreen");
     T add<T>(string name, GameObject parent, params (string, object)[] fields) where T : Component =>
       s.add<T>(s.go(name, parent), fields);
     GameObject hidden(string name, GameObject parent) {
@@ -100,7 +101,7 @@ public static class MinecraftScene {
     var hud = s.go("HUD");
     var sky = s.go("NightSky", hud);
     s.add<DayCycleTransitions>(sky, ("_funTweenManager", s.add<FunTweenManager>(sky,
-      ("_target", s.add<Image>(sky)), ("_from", 0f), ("_to", 0.7f), ("_duration", 2f))));
+      ("_target", s.add<Image>(sky, ("color", new Color(0, 0, 0, 0)))), ("_from", 0f), ("_to", 0.7f), ("_duration", 2f))));
     var tutorial = add<MiningTutorial>("Tutorial", levelGO, ("onTutorialComplete", show(hidden("TutorialComplete", hud))),
       ("_tutorialBlocks", data<TutorialBlocks>(("_blocksWithEvents", lessons.Select((block, i) => data<TutorialBlocks.BlockWithEvents>(
         ("_blockInScene", block), ("_onBlockDestroyed", show(hidden($"Lesson{i + 1}Done", hud))))).ToArray()))));
@@ -125,7 +126,8 @@ public static class MinecraftScene {
       ("_topFloaters", floater("Roof", 0.4f)), ("_bottomFloaters", floater("Keel", -0.4f)));
     var toggleJump = call(jump, "toggleJump");
     add<UIHoldForwarder>("JumpButton", hud).isHeldDown.changes().subscribe(_ => toggleJump.invoke());
-    var arrow = s.go("FinishArrow", hud).transform;
+    var arrow = s.go("FinishArrow", car).transform;
+    arrow.localPosition = Vector3.zero;
     s.add<FinishLineIndicator>(arrow.gameObject, ("parent", arrow), ("target", finish));
 
     s.camera = add<Camera>("Camera", null);
@@ -139,8 +141,12 @@ public static class MinecraftScene {
       return s.add<VisualMineEffect>(go, ("_spriteRenderer", s.add<SpriteRenderer>(go)), ("_onStart", show(go)), ("_onStop", call(go, "SetActive")));
     }
     MiningSpeedData speed(string visual) => data<MiningSpeedData>(("_visual", sprite(visual)));
-    T upgradable<T>(string name) where T : ScriptableObject => asset<T>(name,
-      ("_initialValue", speed(name + "0")), ("_levels", new[] { data<MiningSpeedDataWithPrice>(("_data", speed(name + "1"))) }));
+    T upgradable<T>(string name) where T : Upgradable<MiningSpeedData, MiningSpeedDataWithPrice> {
+      var tool = asset<T>(name,
+        ("_initialValue", speed(name + "0")), ("_levels", new[] { data<MiningSpeedDataWithPrice>(("_data", speed(name + "1"))) }));
+      tool.levelPref.strict.value = toolLevel;
+      return tool;
+    }
     var inventory = s.go("Inventory", hud);
     BlockInventory.Slot slot(Block block) {
       var button = add<UIClickForwarder>("Slot" + block.name, inventory);
@@ -182,7 +188,7 @@ public static class MinecraftScene {
       ("goZone", s.add<UIDownUp>(goZone, ("_up", s.go("GoUp", goZone)), ("_down", s.go("GoDown", goZone)))),
       ("_goButtonImage", add<Image>("GoImage", goZone)), ("goButtonImageGO", s["GoImage"]));
 
-    add<PlayScreen>("PlayScreen", null, ("_level", level), ("_car", s.add<Car>(car, ("_body", carBody))), ("_camera", s.camera),
+    s.add<PlayScreen>(playScreen, ("_level", level), ("_car", s.add<Car>(car, ("_body", carBody))), ("_camera", s.camera),
       ("_playUI", playUI), ("_world", add<WorldBinding>("World", null)), ("_coins", 5u), ("_wasLevelFinishedBefore", levelFinishedBefore));
     s.start();
     return s;

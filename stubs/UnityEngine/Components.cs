@@ -86,7 +86,7 @@ public class AudioSource : Behaviour {
   public void Play() => (isPlaying, paused) = (true, false);
   public void Stop() => (isPlaying, paused) = (false, false);
   public void Pause() => (isPlaying, paused) = (false, isPlaying);
-  public void UnPause() => isPlaying = paused;
+  public void UnPause() => (isPlaying, paused) = (isPlaying || paused, false);
 }
 
 public class Canvas : Behaviour { }

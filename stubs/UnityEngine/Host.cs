@@ -75,11 +75,7 @@ public static class Host {
     pointer<IPointerDownHandler>(go, screenPos, (h, e) => h.OnPointerDown(e));
   public static void pointerUp(GameObject go, Vector2 screenPos) =>
     pointer<IPointerUpHandler>(go, screenPos, (h, e) => h.OnPointerUp(e));
-  public static void click(GameObject go) {
-    pointerDown(go, default);
-    pointerUp(go, default);
-    pointer<IPointerClickHandler>(go, default, (h, e) => h.OnPointerClick(e));
-  }
+  public static void click(GameObject go) => pointer<IPointerClickHandler>(go, default, (h, e) => h.OnPointerClick(e));
 
   static void pointer<H>(GameObject go, Vector2 position, Action<H, PointerEventData> deliver) {
     foreach (var h in go.components.Where(c => c is Behaviour { isActiveAndEnabled: true }).OfType<H>().ToArray())
