@@ -72,8 +72,8 @@ public class Scene {
         Host.step();
         break;
       case "press":
-        var action = (a.Length > 1 ? InputController.playerActions.GetType().GetField(a[1]) : null)?.GetValue(InputController.playerActions)
-          as InControl.PlayerAction ?? throw new ArgumentException($"press: unknown gamepad action {(a.Length > 1 ? a[1] : "")}");
+        var action = InputController.playerActions.GetType().GetField(a.ElementAtOrDefault(1) ?? "")?.GetValue(InputController.playerActions)
+          as InControl.PlayerAction ?? throw new ArgumentException($"press: unknown gamepad action {a.ElementAtOrDefault(1)}");
         var pressFor = num(2);
         action.IsPressed = true;
         Host.run(pressFor);
