@@ -99,11 +99,13 @@ public class AdNetTests {
   }
 
   [Fact]
-  public void missingVideoFileEndsLikeAFinishedVideo() {
+  public void missingVideoFileIsNotWatchedAndClosesTheAd() {
     var s = InterstitialScene.build("video", "/nonexistent/ad.mp4");
     Host.run(0.5f);
-    Assert.True(s.videoAd.value.get.videoWatched);
+    Assert.False(s.videoAd.value.get.videoWatched);
+    Assert.True(s.videoAd.value.get.adClosed.isCompleted);
     Assert.Empty(s.reported);
-    Assert.Same(s.afterVideo, s.view.image.texture);
+    Assert.DoesNotContain(Host.roots, g => g.name == "Video Player");
+    Assert.False(visible(s, "Interstitial"));
   }
 }

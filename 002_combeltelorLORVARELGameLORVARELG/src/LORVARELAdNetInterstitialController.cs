@@ -186,7 +186,14 @@ namespace com.beltelor.LORVARELGame.LORVARELGameAds.lorvarel_adnet.controllers {
                 default(Option<UnityEngine.Object>)
               )
             );
-            videoEndedOrError();
+            if (videoPlayer.isPrepared) videoEndedOrError();
+            else {
+              timerUpdateRoutine.Dispose();
+              UnityEngine.Object.Destroy(gameObject);
+              view.gameObject.SetActive(false);
+              adClosedPromise.complete(F.unit);
+              p.complete(new VideoDisplayResult(false, adClosed));
+            }
           };
           videoPlayer.prepareCompleted += _ => {
             videoPlayer.Play();
@@ -215,7 +222,7 @@ namespace com.beltelor.LORVARELGame.LORVARELGameAds.lorvarel_adnet.controllers {
     ) {
       view.image.texture = adTexture;
       return startDisplay(report, urlForClick, () => {
-        view.image.texture = adTexture;
+        view.image.texture = null;
       }, RxVal.a(CloseButtonState.Visible));
     }
 
