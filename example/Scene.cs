@@ -52,6 +52,7 @@ public class Scene {
     float num(int i) => i < a.Length && float.TryParse(a[i], NumberStyles.Float, CultureInfo.InvariantCulture, out var n)
       ? n : throw new ArgumentException($"{a[0]}: a number is missing");
     GameObject target() => a.Length > 1 ? this[a[1]] : throw new ArgumentException($"{a[0]}: an object name is missing");
+    GameObject other(int i) => i < a.Length ? this[a[i]] : null;
     void touchAt() {
       if (a.Length < 3 || !float.TryParse(a[2], NumberStyles.Float, CultureInfo.InvariantCulture, out _)) touch(target(), Vector2.zero);
       else if (!touchZone) throw new ArgumentException("this scene has no play area to touch at a point");
@@ -86,8 +87,8 @@ public class Scene {
         Host.step();
         Host.key(key, false);
         break;
-      case "collide": Host.collide(target(), true, new Vector2(num(2), num(3))); Host.step(); break;
-      case "leave": Host.collide(target(), false); Host.step(); break;
+      case "collide": Host.collide(target(), other(4), true, new Vector2(num(2), num(3))); Host.step(); break;
+      case "leave": Host.collide(target(), other(2), false); Host.step(); break;
       case "move": target().transform.position = new Vector3(num(2), num(3)); Host.step(); break;
       default: throw new ArgumentException($"unknown command: {line}");
     }

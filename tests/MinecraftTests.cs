@@ -261,6 +261,13 @@ public class MinecraftTests {
     scene.exec("hold JumpButton 0.1");
     Assert.Equal(0, carBody.velocity.y);
     scene.exec("collide Wheels 0 1");
+    scene.exec("collide Wheels -1 0 Stone@5,1");
+    scene.exec("leave Wheels Stone@5,1");
+    scene.exec("hold JumpButton 0.1");
+    Assert.Equal(5, carBody.velocity.y, 3);
+    carBody.velocity = Vector2.zero;
+    scene.exec("collide Car 0 1");
+    scene.exec("collide Car -1 0");
     scene.exec("hold JumpButton 0.1");
     Assert.Equal(5, carBody.velocity.y, 3);
   }

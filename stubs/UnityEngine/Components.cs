@@ -43,6 +43,7 @@ public class Rigidbody2D : Component {
 }
 
 public class Collision2D {
+  public GameObject gameObject;
   public ContactPoint2D[] contacts;
 }
 

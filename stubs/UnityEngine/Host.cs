@@ -87,9 +87,9 @@ public static class Host {
     if (!held) Input.held.Remove(k);
   }
 
-  public static void collide(GameObject go, bool enter, params Vector2[] normals) {
+  public static void collide(GameObject go, GameObject other, bool enter, params Vector2[] normals) {
     if (!go.activeInHierarchy) return;
-    var collision = new Collision2D { contacts = normals.Select(n => new ContactPoint2D { normal = n }).ToArray() };
+    var collision = new Collision2D { gameObject = other, contacts = normals.Select(n => new ContactPoint2D { normal = n }).ToArray() };
     foreach (var c in go.components.ToArray())
       if (c is MonoBehaviour && c) send(c, enter ? "OnCollisionEnter2D" : "OnCollisionExit2D", collision);
   }

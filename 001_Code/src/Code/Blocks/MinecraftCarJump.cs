@@ -27,7 +27,7 @@ namespace Code.Blocks {
     bool _ableToJump, roofWasSubmergedInWater;
     IRxVal<bool> topInWater, bottomInWater;
     public void OnCollisionEnter2D(Collision2D collision) {
-      _ableToJump = collision.contacts.Any(contact => Vector3.Dot(contact.normal, Vector3.up) > 0.5);
+      if (collision.contacts.Any(contact => Vector3.Dot(contact.normal, Vector3.up) > 0.5)) _ableToJump = true;
     }
 
     [UsedImplicitly]

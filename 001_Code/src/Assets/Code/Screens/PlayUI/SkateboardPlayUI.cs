@@ -67,7 +67,7 @@ public class SkateboardPlayUI : StandardPlayUI {
 
   public class Init : StandardPlayUI.Init {
     public override CarInput carInput =>
-      animsInit.animState.value == SkateboardAnimState.KnockedDown
+      animsInit?.animState.value == SkateboardAnimState.KnockedDown
         ? new CarInput(BaseCar.DriveMode.Nothing, 0)
         : this._carInput;
 

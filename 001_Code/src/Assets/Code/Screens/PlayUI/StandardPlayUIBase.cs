@@ -193,7 +193,7 @@ namespace Assets.Code.Screens.PlayUI
                     backButton.enable();
                     var button = backButton.backButton;
                     var modulePlayerUiButton = new PlayUIButton(backing, new[] {button.button.gameObject},
-                        new[] {InputController.playerActions.b, InputController.playerActions.downKey},
+                        new[] {InputController.playerActions.b},
                         null, () => parameters.goEnabled.value);
 
                     IRxVal<bool> pauseArrows = modulePlayerUiButton.onDown.map(_ => 

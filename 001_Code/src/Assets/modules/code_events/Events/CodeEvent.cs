@@ -18,7 +18,7 @@ namespace Assets.modules.code_events.Events {
     public override void invoke() {
       if (!_target) return;
       var method = _target.GetType().GetMethod(_method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-      method.Invoke(_target, method.GetParameters().Length == 0 ? null : new object[] { _argument });
+      method?.Invoke(_target, method.GetParameters().Length == 0 ? null : new object[] { _argument });
     }
   }
 
