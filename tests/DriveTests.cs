@@ -91,6 +91,8 @@ public class DriveTests {
     scene.exec("tap Jump");
     Assert.Equal(0, body.velocity.y);
     scene.exec("collide Car 0 1");
+    scene.exec("collide Car -1 0 Finish");
+    scene.exec("leave Car Finish");
     scene.exec("tap Jump");
     var jumped = body.velocity.y;
     Assert.True(jumped > 0);
