@@ -13,13 +13,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 namespace Code.Blocks {
-  [Help(HelpType.Info,
-        "OnActionCompleted is called when an action is completed successfully\n" +
-        "OnActionCancelled is called when the player lifts up the finger\n" +
-        "OnActionInvalid is called when the player tries to mine unminable block, is out of blocks to place, etc\n" +
-        "OnActionInterrupted is called when an action is interrupted with a new action\n" +
-        "I.E. the player moves touch from one spot to another and starts a new action",
-        Position = HelpPosition.Before)]
+  [Help(HelpType.Info, helpInformation, Position = HelpPosition.Before)]
   public class BlockActionIndicator : MonoBehaviour, IMB_Awake {
     const string helpInformation =
       "OnActionCompleted is called when an action is completed successfully\n" +
