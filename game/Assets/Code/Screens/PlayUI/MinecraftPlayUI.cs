@@ -363,9 +363,8 @@ namespace Assets.Code.Screens.PlayUI {
         miningIndicator.setPosition(blockGridManager.gridToWorldPos(point));
         miningIndicator.invokeStart(miningTool);
 
-        int sortingOrder;
         var maxSortingOrderOpt = block.spriteRenderers.maxBy(Comparable.integer, spriteRenderer => spriteRenderer.sortingOrder);
-        sortingOrder = maxSortingOrderOpt.fold(0,sr => sr.sortingOrder + 1);
+        var sortingOrder = maxSortingOrderOpt.fold(0,sr => sr.sortingOrder + 1);
         miningIndicator.startBreakingIndicator(sortingOrder);
       }
 
