@@ -201,10 +201,10 @@ namespace Assets.Code.Screens.PlayUI {
         tracker.track(dayCycle);
         new MinecraftPausePanelBinding.Init(minecraftPausePanel);
 
-        var rapidModeDurationTween = Tweener
+        var laserModeDurationTween = Tweener
           .tweenFillAmount(backing.laserModeProgressBarFillImage, 1, 0, Eases.linear, backing.laserModeDuration)
           .managed();
-        rapidModeDurationTween.onEnd.subscribe(tracker, _ => currentInteractionMode.value = InteractionMode.Mining);
+        laserModeDurationTween.onEnd.subscribe(tracker, _ => currentInteractionMode.value = InteractionMode.Mining);
 
         backing.collectedCoinsText.gameObject.SetActive(coinsModelOpt.isSome);
         backing.collectedCoinsImage.gameObject.SetActive(coinsModelOpt.isSome);
@@ -234,14 +234,14 @@ namespace Assets.Code.Screens.PlayUI {
           );
 
         currentInteractionMode.subscribe(backing.gameObject, interactionMode => {
-          var isRapidModeActive = interactionMode == InteractionMode.Laser;
+          var isLaserModeActive = interactionMode == InteractionMode.Laser;
 
-          backing.laserModeLineVisual.gameObject.SetActive(isRapidModeActive);
-          backing.laserModeProgressBarGO.SetActive(isRapidModeActive);
+          backing.laserModeLineVisual.gameObject.SetActive(isLaserModeActive);
+          backing.laserModeProgressBarGO.SetActive(isLaserModeActive);
           backing.miningToggleButton.setEnabled(interactionMode != InteractionMode.Placing);
 
-          if (isRapidModeActive)
-            rapidModeDurationTween.play(true);
+          if (isLaserModeActive)
+            laserModeDurationTween.play(true);
         });
 
         miningIndicator = new BlockActionIndicator.Init(
