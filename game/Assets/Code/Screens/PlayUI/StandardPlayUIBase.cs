@@ -166,10 +166,9 @@ namespace Assets.Code.Screens.PlayUI
                 })).toRxVal(false);
 
                 goActive.subscribe(backing.gameObject, backing.goZone.setIsDownForced);
-                IRxVal<bool> goForward = goActive;
                 Option<DualButtonModule.Init> tiltInitOpt = Option<DualButtonModule.Init>.None;
                 IRxVal<float> tilt = tiltInitOpt.fold(() => RxVal.a(0f), i => i.outputRx);
-                IRxVal<CarInput> inputObs = goForward.zip(tilt,
+                IRxVal<CarInput> inputObs = goActive.zip(tilt,
                     (f, t) => new CarInput(BaseCar.driveMode(f, false), t));
 
                 // Initialize this tilt stuff after everything else.
@@ -206,7 +205,7 @@ namespace Assets.Code.Screens.PlayUI
                         return false;
                     })).toRxVal(false);
 
-                    inputObs = goForward.zip(pauseArrows, tilt,
+                    inputObs = goActive.zip(pauseArrows, tilt,
                         (f, p, t) => new CarInput(BaseCar.driveMode(f, p), t));
                 }
 
