@@ -148,8 +148,8 @@ namespace Assets.Code.Screens.PlayUI
                 {
                     backing._goButtonImage.enabled = enabled;
                     backing.goButtonImageGO.SetActive(enabled);
-                    foreach (var goBar in parameters.hpOpt)
-                        foreach (var bindingGoBar in backing.healthBar.value) bindingGoBar.setActive(enabled);
+                    foreach (var hp in parameters.hpOpt)
+                        foreach (var healthBar in backing.healthBar.value) healthBar.setActive(enabled);
                 });
 
                 go = new PlayUIButton(backing, new[] {backing.goZone.gameObject}, new[] 
@@ -216,8 +216,8 @@ namespace Assets.Code.Screens.PlayUI
                         backing.healthBar.value.get.init(hpObs);
                     else Log.d.error(initErrorMsg(nameof(backing.healthBar)));
                 }
-                else foreach (var goBar in backing.healthBar.value)
-                    goBar.setActive(false);
+                else foreach (var healthBar in backing.healthBar.value)
+                    healthBar.setActive(false);
 
                 inputObs.subscribe(backing.gameObject, input => _carInput = input);
             }
