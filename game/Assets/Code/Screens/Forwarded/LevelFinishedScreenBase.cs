@@ -96,11 +96,11 @@ namespace Assets.Code.Screens.Forwarded {
       public IObservable<CarsSkinModel> selectNewCar => _selectNewCar;
 
       struct State {
-        public readonly bool firstPlayerExperience;
+        public readonly bool firstPlayExperience;
         public readonly bool canPlayNextLevel;
 
-        public State(bool firstPlayerExperience, bool canPlayNextLevel) {
-          this.firstPlayerExperience = firstPlayerExperience;
+        public State(bool firstPlayExperience, bool canPlayNextLevel) {
+          this.firstPlayExperience = firstPlayExperience;
           this.canPlayNextLevel = canPlayNextLevel;
         }
       }
@@ -120,7 +120,7 @@ namespace Assets.Code.Screens.Forwarded {
       }
 
       protected Future<Unit> showButtons() => 
-        activateButtons(state.firstPlayerExperience, state.canPlayNextLevel);
+        activateButtons(state.firstPlayExperience, state.canPlayNextLevel);
 
       protected Future<Unit> showInterstitialAndButtonsAndRateUs() {
         showInterstitialAd();
